@@ -189,10 +189,8 @@ namespace Welririx.Resources
 				{
 					bool isPreviousNextButtonDisable = Converter.StringToBoolean(GetStateValue("DisabledPrevNextButton").ToString());
 					
-					// Both assignments replace the result, dropping the result of
-					// base.InitialLoad; the second keeps only the next button's outcome.
-					result = DisableNavigationButton("btnPrevious", isPreviousNextButtonDisable);
-					result = DisableNavigationButton("btnNext", isPreviousNextButtonDisable);
+					result += DisableNavigationButton("btnPrevious", isPreviousNextButtonDisable);
+					result += DisableNavigationButton("btnNext", isPreviousNextButtonDisable);
 				}
 
 				result += LoadNDisplayCreditInformation();
