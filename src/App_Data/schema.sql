@@ -1,0 +1,21 @@
+CREATE TABLE IF NOT EXISTS ContactIdentity (
+	IdentityKey INTEGER PRIMARY KEY,
+	FullName TEXT NOT NULL,
+	CreditRating TEXT NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS CreditRatingPointsCode (
+	Code TEXT PRIMARY KEY,
+	Points INTEGER NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS CreditHistory (
+	CreditHistoryKey INTEGER PRIMARY KEY AUTOINCREMENT,
+	IdentityKey INTEGER NOT NULL REFERENCES ContactIdentity (IdentityKey),
+	Code TEXT NOT NULL,
+	Points INTEGER NOT NULL,
+	AppliedDate TEXT NOT NULL,
+	Source TEXT NOT NULL,
+	AddBy TEXT NOT NULL,
+	Comments TEXT
+);
