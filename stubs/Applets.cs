@@ -1,5 +1,6 @@
 // Stands in for the host framework's applets, windows and grid state; not the product's code.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
@@ -96,6 +97,8 @@ namespace Welririx.UI.Web
 		private VisualApplet parent;
 		private EventDelegate onClose;
 
+		private static readonly Hashtable windows = new Hashtable();
+
 		public User CurrentUser { get; set; }
 		public Page Page { get; set; }
 		public CompList CompList { get; } = new CompList();
@@ -106,6 +109,26 @@ namespace Welririx.UI.Web
 		protected string PagePath
 		{
 			get { return (HttpRuntime.AppDomainAppVirtualPath ?? "").TrimEnd('/'); }
+		}
+
+		/// <summary>
+		/// The applet of an open window, by page URL: from the session, or outside a request from the process.
+		/// </summary>
+		public static VisualApplet GetWindow(string url)
+		{
+			return (VisualApplet)(HttpContext.Current != null ? HttpContext.Current.Session[url] : windows[url]);
+		}
+
+		private static void SetWindow(string url, VisualApplet applet)
+		{
+			if (HttpContext.Current != null)
+			{
+				HttpContext.Current.Session[url] = applet;
+			}
+			else
+			{
+				windows[url] = applet;
+			}
 		}
 
 		/// <summary>
@@ -141,29 +164,26 @@ namespace Welririx.UI.Web
 			return ServerApplication.NewComponent(moniker, user);
 		}
 
-		protected void SaveStateValue(string name, object value)
+		protected internal void SaveStateValue(string name, object value)
 		{
 			state[name] = value;
 		}
 
-		protected object GetStateValue(string name)
+		protected internal object GetStateValue(string name)
 		{
 			object value;
 			state.TryGetValue(name, out value);
 			return value;
 		}
 
-		protected void ClearStateValue(string name)
+		protected internal void ClearStateValue(string name)
 		{
 			state.Remove(name);
 		}
 
 		protected Result OpenWindow(string url, int width, int height)
 		{
-			if (HttpContext.Current != null)
-			{
-				HttpContext.Current.Session[url] = this;
-			}
+			SetWindow(url, this);
 			return Page.AddCommand(new Command("window.open('" + url + "', '_blank', 'width=" + width + ",height=" + height + "');"));
 		}
 
@@ -179,10 +199,7 @@ namespace Welririx.UI.Web
 		public Result CloseView(params object[] args)
 		{
 			CleanUpStateSettings();
-			if (HttpContext.Current != null)
-			{
-				HttpContext.Current.Session.Remove(PageUrl);
-			}
+			SetWindow(PageUrl, null);
 			if (parent != null)
 			{
 				parent.callbacks.Add(() => onClose(args));
@@ -343,6 +360,22 @@ namespace Welririx.UI.Web
 			}
 			CompList.Add(table, "Search");
 			return Result.Success;
+		}
+
+		/// <summary>
+		/// The grid state of the chosen row, as onClose receives it.
+		/// </summary>
+		internal GridState Choose(int index)
+		{
+			GridState state = new GridState(null);
+			DataRow row = ((DataTable)CompList.GetByID("Search")).Rows[index];
+			GridRow chosen = new GridRow();
+			foreach (DataColumn column in row.Table.Columns)
+			{
+				chosen.Cells[column.ColumnName] = new GridCell { Value = row[column] };
+			}
+			state.SelectedRows.Add(chosen);
+			return state;
 		}
 	}
 }

@@ -1,7 +1,6 @@
 // Stands in for the host framework's pages and controls; not the product's code.
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Web;
@@ -136,7 +135,7 @@ namespace Welririx.UI.Web.Controls
 
 		protected override void OnLoad(EventArgs e)
 		{
-			Applet = Session[Request.Path] as VisualApplet;
+			Applet = VisualApplet.GetWindow(Request.Path);
 			if (Applet != null)
 			{
 				Applet.Page = this;
@@ -257,24 +256,11 @@ namespace Welririx.UI.Web.Controls
 			base.FrameworkInitialize();
 			System.Web.UI.WebControls.Button close = new System.Web.UI.WebControls.Button { ID = "btnClose", Text = "Close" };
 			close.Click += (sender, e) => ShowResult(Applet.CloseView());
-			grid.SelectedIndexChanged += (sender, e) => ShowResult(Applet.CloseView(Selection()));
+			grid.SelectedIndexChanged += (sender, e) => ShowResult(Applet.CloseView(((GenericSearchApplet)Applet).Choose(grid.SelectedIndex)));
 			HtmlForm form = new HtmlForm();
 			form.Controls.Add(grid);
 			form.Controls.Add(close);
 			Controls.Add(form);
-		}
-
-		private GridState Selection()
-		{
-			GridState state = new GridState(grid);
-			DataRow row = ((DataTable)Applet.CompList.GetByID("Search")).Rows[grid.SelectedIndex];
-			GridRow selected = new GridRow();
-			foreach (DataColumn column in row.Table.Columns)
-			{
-				selected.Cells[column.ColumnName] = new GridCell { Value = row[column] };
-			}
-			state.SelectedRows.Add(selected);
-			return state;
 		}
 	}
 }

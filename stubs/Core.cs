@@ -21,14 +21,10 @@ namespace Welririx.Core
 
 		public Result(object source, long code, ResultSeverity severity, string message)
 		{
-			Source = source;
-			Code = code;
 			Severity = severity;
 			Message = message;
 		}
 
-		public object Source { get; private set; }
-		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
 
