@@ -273,7 +273,7 @@ namespace Welririx.UI.Web
 
 		protected void OpenMessageBox(string message)
 		{
-			Page.AddCommand(new Command("alert(" + HttpUtility.JavaScriptStringEncode(message, true) + ");"));
+			Page.Alert(message);
 		}
 	}
 

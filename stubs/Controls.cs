@@ -107,11 +107,16 @@ namespace Welririx.UI.Web.Controls
 			return Result.Success;
 		}
 
+		public void Alert(string message)
+		{
+			AddCommand(new Command("alert(" + HttpUtility.JavaScriptStringEncode(message, true) + ");"));
+		}
+
 		public void ShowResult(Result result)
 		{
 			if (!result.IsSuccess)
 			{
-				AddCommand(new Command("alert(" + HttpUtility.JavaScriptStringEncode(result.Message, true) + ");"));
+				Alert(result.Message);
 			}
 		}
 
