@@ -276,8 +276,7 @@ namespace Welririx.Resources
 				}
 				else
 				{
-					// Result code 1 here matches FAILOperation in this class.
-					result += new Result(this, 1, ResultSeverity.Error, "Grid state could not be retrived in OnAddCreditHistoryInfoClose.");
+					result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, "Grid state could not be retrived in OnAddCreditHistoryInfoClose.");
 				}
 
 			}
