@@ -76,9 +76,9 @@ namespace Welririx.Resources
 			{
 				// The component is only added when the cast succeeds; later lookups by
 				// CREDIT_HISTORY then return null and report NULL_COMPONENT instead of throwing.
-				ICreditHistory compTransaction = ServerApplication.NewComponent(CREDIT_HISTORY_MONIKER,  CurrentUser) as ICreditHistory;
-				if (compTransaction != null)
-					CompList.Add(compTransaction, CREDIT_HISTORY);
+				ICreditHistory creditHistory = ServerApplication.NewComponent(CREDIT_HISTORY_MONIKER,  CurrentUser) as ICreditHistory;
+				if (creditHistory != null)
+					CompList.Add(creditHistory, CREDIT_HISTORY);
 				
 			}
 			
@@ -185,7 +185,7 @@ namespace Welririx.Resources
 		}
 
 		/// <summary>
-		/// Called when the genecrit search window close is clicked
+		/// Called when the generic search window close is clicked
 		/// </summary>
 		/// <returns>A <see cref="Result"/> object containing the status of the method call.</returns>
 		public Result OnCreditPointClose(params object[] gridState)

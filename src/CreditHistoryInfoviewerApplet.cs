@@ -75,12 +75,12 @@ namespace Welririx.Resources
 
 			if(result.IsSuccess)
 			{
-				// Create Batch Component from Compound Moniker:
-				IContactIdentity compBatch 
+				// Create ContactIdentity Component from Compound Moniker:
+				IContactIdentity contactIdentity 
 					= (IContactIdentity)NewComponent(CONTACT_IDENTITY_MONIKER, CurrentUser);
-				if (compBatch != null)
+				if (contactIdentity != null)
 				{
-					CompList.Add(compBatch, CONTACT_IDENTITY);
+					CompList.Add(contactIdentity, CONTACT_IDENTITY);
 				}
 
 				// Register CreditHistoriesCollection:
@@ -328,21 +328,21 @@ namespace Welririx.Resources
 			Result result = Result.Success;
 
 			int iIdentityKey = NullDefault.IntDefault;
-			IContactIdentity contactIdenity = 
+			IContactIdentity contactIdentity = 
 				CompList.GetByID(CONTACT_IDENTITY) as IContactIdentity;
 
-			if (contactIdenity != null)
+			if (contactIdentity != null)
 			{
 				// The key always comes from state, so callers must save it before calling this
 				// method.
 				iIdentityKey = Converter.CastToInt(GetStateValue("contactIdentityKey"));
-				contactIdenity.IdentityKey = iIdentityKey;
+				contactIdentity.IdentityKey = iIdentityKey;
 			
 				IdentityCreditScoreInformation identityCreditRatingInformation = new IdentityCreditScoreInformation();
 
 				// The result is replaced, not added; a failure here skips loading the history and
 				// updating the label.
-				result = contactIdenity.GetIdentityCreditRatingInformation(iIdentityKey, out identityCreditRatingInformation);
+				result = contactIdentity.GetIdentityCreditRatingInformation(iIdentityKey, out identityCreditRatingInformation);
 			
 				if (result.IsSuccess)
 				{
@@ -352,7 +352,7 @@ namespace Welririx.Resources
 					if (creditHistories != null)
 					{
 						// Newest entries first.
-						result +=  creditHistories.LoadCreditHistory(contactIdenity.IdentityKey, OrderByDirection.Descending);
+						result +=  creditHistories.LoadCreditHistory(contactIdentity.IdentityKey, OrderByDirection.Descending);
 					}
 					else
 					{
