@@ -31,7 +31,7 @@ namespace Welririx.Resources
 		/// <summary>
 		/// The applet page
 		/// </summary>
-		private const string m_PAGE = "AddCreditHistoryPage.aspx";
+		private const string ADD_CREDIT_HISTORY_PAGE = "AddCreditHistoryPage.aspx";
 
 		/// <summary>
 		/// Gets url value of an applet.
@@ -41,7 +41,7 @@ namespace Welririx.Resources
 		{
 			get
 			{
-				return this.PagePath+"/"+m_PAGE;
+				return this.PagePath+"/"+ADD_CREDIT_HISTORY_PAGE;
 			}
 		}
 

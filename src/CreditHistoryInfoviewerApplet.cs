@@ -29,7 +29,7 @@ namespace Welririx.Resources
 		/// </summary>
 		private const string CONTACT_IDENTITY_MONIKER = "Welririx.Resources.ContactIdentity";
 		private const string CREDIT_HISTORY_COLLECTION_MONIKER = "Welririx.Resources.CreditHistoryCollection";
-		private const string CREDIT_HISTORY__MONIKER = "Welririx.Resources.CreditHistory";
+		private const string CREDIT_HISTORY_MONIKER = "Welririx.Resources.CreditHistory";
 
 		/// <summary>
 		/// This string contains the string description of the Page/View that is associated with this Infoviewer Applet
