@@ -4,7 +4,7 @@
 <head runat="server"><title>Add Credit History</title></head>
 <body>
 	<form id="Form1" runat="server">
-		<w:GroupArea ID="gpBatchInformation" runat="server" GroupingText="Credit History">
+		<w:GroupArea ID="gpCreditHistoryInformation" runat="server" GroupingText="Credit History">
 			Code <w:EditBox ID="ebCode" runat="server" BoundTo="CreditHistory.CreditRatingPointsCode.Code" />
 			<w:Button ID="btnCodePopup" runat="server" Text="..." CausesValidation="false" Method="OnClickCreditPointPopup" />
 			<asp:RequiredFieldValidator runat="server" ControlToValidate="ebCode" EnableClientScript="false" Text="A code is required." /><br />
@@ -21,7 +21,7 @@
 		<w:GroupArea ID="gpComments" runat="server" GroupingText="Comments">
 			<w:HTMLComments ID="HTMLComments" runat="server" TextMode="MultiLine" BoundTo="CreditHistory.Comments" />
 		</w:GroupArea>
-		<w:NavigationBar ID="nbCreatePaymentBatch" runat="server">
+		<w:NavigationBar ID="nbAddCreditHistory" runat="server">
 			<w:Button ID="btnSave" runat="server" Text="Save" Method="OnSaveCreditHistory" />
 		</w:NavigationBar>
 	</form>

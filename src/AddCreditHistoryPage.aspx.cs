@@ -16,14 +16,14 @@ namespace Welririx.Resources
 	public class AddCreditHistoryPage : Welririx.UI.Web.Controls.Page
 	{
 		protected HtmlForm Form1;
-		protected GroupArea gpBatchInformation;
+		protected GroupArea gpCreditHistoryInformation;
 		protected EditBox ebCode;
 		protected EditBox ebPoints;
 		protected EditBox ebAppliedDate;
 		protected DropDownBox ddCreditPointSource;
 		protected GroupArea gpComments;
 		protected HTMLComments HTMLComments;
-		protected NavigationBar nbCreatePaymentBatch;
+		protected NavigationBar nbAddCreditHistory;
 
 		protected void Page_Load(object sender, EventArgs e)
 		{
